@@ -35,7 +35,7 @@ namespace Example
             GameObject controls = LevelUi();
             PlayerTank(0, 0);
             MainCamera(controls.transform.Find("UI_backdrops").gameObject);
-            Director(controls, Objective("objA", -30, 45), Objective("objB", 0, 55), Objective("objC", 30, 45));
+            Director(controls, Objective("objA", -25, 32), Objective("objB", 0, 40), Objective("objC", 25, 32));
             Spawner(new[] { new Vector3(-70, 0, 70), new Vector3(70, 0, 70), new Vector3(0, 0, -70) });
         }
 
@@ -82,7 +82,7 @@ namespace Example
             for (int i = 0; i < 8; i++) Obj("prio" + (i + 1), targets, px[i], 0, pz[i]);
             Obj("camFocus", tank);
 
-            var ring = Obj("TurretRing", tank, 0, 2.5f, 0);
+            var ring = Obj("TurretRing", tank, 0, 1.5f, 0);
             var gun = Obj("Gun", ring, 0, 0, 2.8f);
             gun.transform.localRotation = Quaternion.Euler(0, 180, 0);
             Add<AudioSource>(gun);
@@ -207,7 +207,7 @@ namespace Example
             var exhaust = Add<ParticleSystem>(Obj("Exhaust", tank, 0, 1, -2.6f));
             var sounds = Obj("Sounds", tank);
 
-            var turret = Obj("Turret", tank, 0, 2, 0);
+            var turret = Obj("Turret", tank, 0, 1.5f, 0);
             var cupola = Obj("Cupola", turret, 0, 1, 0);
             var gun = Obj("Gun", turret, 0, 0, 1);
             var muzzle = Obj("Muzzle", gun, 0, 0, 2);

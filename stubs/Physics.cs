@@ -170,7 +170,9 @@ namespace UnityEngine
             {
                 Vector3 push = w.transform.forward * w.motorTorque;
                 velocity += push / mass * dt;
-                angularVelocity += Vector3.Cross(w.transform.position - transform.position, push) / mass * dt;
+                // The ground keeps the hull level, so only the turn about its up axis is kept.
+                Vector3 up = transform.up;
+                angularVelocity += up * Vector3.Dot(Vector3.Cross(w.transform.position - transform.position, push), up) / mass * dt;
                 brake += w.brakeTorque;
             }
             float slow = brake / mass * dt;
