@@ -81,6 +81,8 @@ namespace UnityEngine
 
         static void Frame(float dt)
         {
+            // A load that the host's button call asked for between frames lands before this one.
+            SceneManager.LoadPending();
             frameCount++;
             Time.deltaTime = dt * Time.timeScale;
             Time.time += Time.deltaTime;
