@@ -129,7 +129,8 @@ namespace UnityEngine
 
         internal static bool Advance(Coroutine c)
         {
-            if (!c.routine.MoveNext()) return false;
+            try { if (!c.routine.MoveNext()) return false; }
+            catch (Exception e) { Log(e); return false; }
             c.resumeFrame = frameCount + 1;
             c.resumeTime = c.routine.Current is WaitForSeconds w ? Time.time + w.seconds : 0f;
             return true;
@@ -155,14 +156,15 @@ namespace UnityEngine
                 arg = Convert.ChangeType(value, ps[0].ParameterType);
             object result;
             try { result = m.Invoke(b, ps.Length == 0 ? null : new[] { arg }); }
-            catch (TargetInvocationException e)
-            {
-                // As in the engine, a script's exception is logged and the frame goes on.
-                errors.Add(e.InnerException);
-                Debug.LogError(e.InnerException);
-                return null;
-            }
+            catch (TargetInvocationException e) { Log(e.InnerException); return null; }
             return runRoutine && result is IEnumerator routine ? b.StartCoroutine(routine) : result;
+        }
+
+        /// <summary>As in the engine, a script's exception is logged and the frame goes on.</summary>
+        static void Log(Exception e)
+        {
+            errors.Add(e);
+            Debug.LogError(e);
         }
 
         internal static bool Deliver(GameObject g, string name, object value)
