@@ -136,7 +136,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
             Engine.Require(Engine.Deliver(this, methodName, value), methodName, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
         public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -227,7 +226,7 @@ namespace UnityEngine
             invokes.Add((methodName, Time.time + time, repeatRate));
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform parentField;
         internal readonly List<Transform> children = new List<Transform>();
@@ -238,9 +237,6 @@ namespace UnityEngine
         public Quaternion localRotation { get => localRotationField; set => localRotationField = value.normalized; }
         public Transform parent { get => parentField; set => SetParent(value, true); }
         public Transform root => parentField == null ? this : parentField.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
@@ -276,13 +272,10 @@ namespace UnityEngine
             return new Vector3(l.x / s.x, l.y / s.y, l.z / s.z);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
-        public void Rotate(Vector3 eulers) => Rotate(eulers.x, eulers.y, eulers.z);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) =>
             rotation = Quaternion.LookRotation(worldPosition - position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         /// <summary>Finds a child by name, or by a path "a/b" below this transform.</summary>
         public Transform Find(string path)

@@ -148,7 +148,6 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public int fontSize = 14;
-        public Color color = Color.black;
     }
 
     public class Image : Behaviour

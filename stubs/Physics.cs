@@ -12,7 +12,6 @@ namespace UnityEngine
         public Collider collider;
         public Vector3 point;
         public float distance;
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Collider : Component
@@ -131,7 +130,6 @@ namespace UnityEngine
     {
         public float motorTorque;
         public float brakeTorque;
-        public float radius = 0.5f;
 
         public void GetWorldPose(out Vector3 pos, out Quaternion quat)
         {
@@ -148,7 +146,6 @@ namespace UnityEngine
         public float drag;
         public float angularDrag = 0.05f;
         public bool isKinematic;
-        public bool useGravity = true;
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => velocity += Change(force, mode);
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) =>
