@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<Behaviour> pendingWakes = new List<Behaviour>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         static int deferWakes;
-        public static int frameCount { get; private set; }
+        static int frameCount;
         /// <summary>Exceptions thrown by scripts' messages, which the engine logs and goes past.</summary>
         public static readonly List<Exception> errors = new List<Exception>();
 

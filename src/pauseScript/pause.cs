@@ -19,7 +19,7 @@ namespace pauseScript
         void Awake()
         {
             // A gameMaster that a later scene brings removes itself, so the first one's values carry.
-            if (kept != null && kept != this)
+            if (kept != null)
             {
                 Destroy(gameObject);
                 return;
