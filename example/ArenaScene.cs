@@ -170,8 +170,9 @@ namespace Example
 
         /// <summary>
         /// A hostile tank: hull armour tagged listHostile, health, movement, navigation, wheels and
-        /// track bones, sounds and exhaust; a turret with its commander, and a gun whose muzzle
-        /// (facing back, as the scripts expect) holds the turret script.
+        /// track bones, sounds and exhaust; a turret with its commander, and a gun whose barrel lies
+        /// along its -Z on a mount turned back, as the scripts expect, with the turret script on the
+        /// muzzle at the barrel's end.
         /// </summary>
         public static GameObject HostilePrefab(int kind)
         {
@@ -209,9 +210,10 @@ namespace Example
 
             var turret = Obj("Turret", tank, 0, 1.5f, 0);
             var cupola = Obj("Cupola", turret, 0, 1, 0);
-            var gun = Obj("Gun", turret, 0, 0, 1);
-            var muzzle = Obj("Muzzle", gun, 0, 0, 2);
-            muzzle.transform.localRotation = Quaternion.Euler(0, 180, 0);
+            var mount = Obj("GunMount", turret);
+            mount.transform.localRotation = Quaternion.Euler(0, 180, 0);
+            var gun = Obj("Gun", mount, 0, 0, -1);
+            var muzzle = Obj("Muzzle", gun, 0, 0, -2);
             Add<AudioSource>(muzzle);
             var hostileTurret = Add<HostileTurret>(muzzle, t =>
             {

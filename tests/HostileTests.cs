@@ -103,10 +103,15 @@ namespace Tests
             Assert.NotNull(GameObject.Find("MuzzleFlare(Clone)"));
             Assert.True(tank.GetComponent<Rigidbody>().velocity.z > 0.2f);
             Assert.Equal("PlayerTank", turret.aimHit.tag);
-            Engine.Run(10.5f);
-            // One shot, then ROF 1 s and reload 4 s before each next one.
-            Assert.Equal(3, turret.cannon.playCount);
-            Assert.True(Player.playerHP < 100);
+            // One shot, then ROF 1 s and reload 4 s before each next one; every round hits.
+            float hp = 100;
+            for (int shot = 1; shot <= 3; shot++)
+            {
+                Engine.Run(shot == 1 ? 0.5f : 5f);
+                Assert.Equal(shot, turret.cannon.playCount);
+                Assert.True(Player.playerHP < hp, "round " + shot + " hit");
+                hp = Player.playerHP;
+            }
 
             tank.GetComponent<HostileHealth>().HosHP = 0;
             Engine.Run(10f);
