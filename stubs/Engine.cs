@@ -58,7 +58,7 @@ namespace UnityEngine
         public static void Load(string name, Action build = null)
         {
             foreach (var g in objects.ToArray())
-                if (g.transform.parent == null && !g.keep && !g.prefab) DestroyNow(g);
+                if (!g.destroyed && g.transform.parent == null && !g.keep && !g.prefab) DestroyNow(g);
             SceneManager.active = new Scene { name = name };
             deferWakes++;
             try

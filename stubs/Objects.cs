@@ -46,14 +46,16 @@ namespace UnityEngine
         internal bool activeSelfField = true, keep, prefab;
         public string tag = "Untagged";
         public int layer;
-        public Transform transform { get; }
+        readonly Transform own;
+        // As in the engine, a destroyed object that is still referenced throws when used.
+        public Transform transform => destroyed ? throw new NullReferenceException("The GameObject '" + name + "' has been destroyed but is still being accessed.") : own;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
-            transform = new Transform();
-            Attach(transform);
+            own = new Transform();
+            Attach(own);
             Engine.objects.Add(this);
         }
 
