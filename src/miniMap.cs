@@ -76,6 +76,8 @@ public class miniMap : MonoBehaviour
 		// tracker.Objective and tracker.objDone need at least as many entries as objMarker.
 		for (var i = 0; i < objMarker.Length; i++)
 		{
+			// A removed wreck's markers stay where they were.
+			if (tracker.Objective[i] == null) continue;
 			objPosZ[i] = tracker.Objective[i].transform.position.z;
 			objPosX[i] = tracker.Objective[i].transform.position.x;
 			objMapPos[i] = new Vector3(0f, 0f, 0f);

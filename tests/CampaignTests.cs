@@ -125,6 +125,24 @@ namespace Tests
         }
 
         [Fact]
+        public void C1_AWreckRemovedBeforeTheLastKillStaysDone()
+        {
+            Campaign();
+            // Held still: a stuck tank would look for the arena's zones, and a campaign level has none.
+            foreach (var tank in tracker.Objective) tank.GetComponent<HosMove.HostileMove>().enabled = false;
+            player.transform.position = new Vector3(30, 0, 10);
+            Kill(0);
+            Engine.Run(76f);
+            Assert.True(tracker.Objective[0] == null);
+            Kill(1, 2, 3, 4);
+            player.transform.position = new Vector3(4, 0, 10);
+            Engine.Run(1f);
+            Assert.True(tracker.objDone[0]);
+            Assert.True(tracker.victoryScreenImg.activeSelf);
+            Assert.Empty(Engine.errors);
+        }
+
+        [Fact]
         public void C1_LevelProgressOnlyMovesForwardAndCampaignZeroOpensMenuThree()
         {
             PlayerPrefs.SetInt("levelProgress", 5);

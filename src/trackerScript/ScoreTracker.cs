@@ -52,7 +52,7 @@ namespace trackerScript
             for (int i = 0; i < Objective.Length; i++)
             {
                 // Every objective needs a HostileHealth component; its starting HP is copied here
-                // and overwritten each frame in Update.
+                // and overwritten each frame in Update while the objective is there.
                 objHP[i] = Objective[i].GetComponent<HostileHealth>().HosHP;
                 objDone[i] = false;
             }
@@ -68,7 +68,8 @@ namespace trackerScript
 
             for (int i = 0; i < Objective.Length; i++)
             {
-                objHP[i] = Objective[i].GetComponent<HostileHealth>().HosHP;
+                // A removed wreck keeps its last HP, so it stays done.
+                if (Objective[i] != null) objHP[i] = Objective[i].GetComponent<HostileHealth>().HosHP;
                 // Once set, objDone stays true even if HP later rises above zero.
                 if (objHP[i] <= 0)
                 {
