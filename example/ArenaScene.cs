@@ -231,7 +231,6 @@ namespace Example
                 t.gun = gun;
                 t.hostileHealth = health;
                 t.maxGunRange = 30;
-                t.recoil = 0.3f;
             });
             var commander = Add<HostileCommander>(turret, c =>
             {

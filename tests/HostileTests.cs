@@ -101,7 +101,8 @@ namespace Tests
             Assert.Equal(1, turret.cannon.playCount);
             Assert.NotNull(GameObject.Find("HostileShell(Clone)"));
             Assert.NotNull(GameObject.Find("MuzzleFlare(Clone)"));
-            Assert.True(tank.GetComponent<Rigidbody>().velocity.z > 0.2f);
+            // The recoil impulse of 750 moves the 1000 kg hull back at 0.75 units/s, no more.
+            Assert.InRange(tank.GetComponent<Rigidbody>().velocity.z, 0.2f, 0.75f);
             Assert.Equal("PlayerTank", turret.aimHit.tag);
             // One shot, then ROF 1 s and reload 4 s before each next one; every round hits.
             float hp = 100;
@@ -121,6 +122,12 @@ namespace Tests
             var far = Spawn(0, 0, 35, 180).GetComponentInChildren<HostileTurret>();
             Engine.Run(3f);
             Assert.Equal(0, far.cannon.playCount);
+
+            // Point-blank, the muzzle sits inside the player's hull, so no aim ray hits anything.
+            var close = Spawn(0, 0, 3, 180).GetComponentInChildren<HostileTurret>();
+            Engine.Run(1.5f);
+            Assert.Empty(Engine.errors);
+            Assert.NotNull(close.aimHit);
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace HosTur{
 		public GameObject aimHit;
 		public AudioSource cannon;
 		public float maxGunRange = 5f; //guns don't shoot when distance to player exceeds this
-		public float recoil = 750f; //backwards acceleration of whole tank
+		public float recoil = 750f; //backwards impulse on whole tank
 
 		/// <summary>
 		/// Needs objects named "TargetPoints" and "PlayerTank". aimHit is refreshed once per second
@@ -43,7 +43,7 @@ namespace HosTur{
 			playerHealth = GameObject.Find ("PlayerTank").GetComponent<PlayerHealth> ();
 			hostrb = hostTank.GetComponent<Rigidbody> ();
 			cannon = gameObject.GetComponent<AudioSource> ();
-			aimHit = GetShortestRayCastHit ().collider.gameObject;
+			GetShortestRayDelay ();
 			InvokeRepeating ("GetShortestRayDelay", 0.1f, 1.0f);
 		}
 		private void Update()
@@ -94,13 +94,13 @@ namespace HosTur{
 			}
 		}
 		/// <summary>
-		/// VelocityChange ignores mass. One shot is taken from the magazine after the ROF wait, and
-		/// at zero the gun refills after reloadSpeed.
+		/// The recoil impulse is divided by the tank's mass. One shot is taken from the magazine
+		/// after the ROF wait, and at zero the gun refills after reloadSpeed.
 		/// </summary>
 		public IEnumerator hostShoot()
 		{
 			Vector3 turFor = turretRing.transform.TransformDirection (Vector3.forward * -1f);
-			hostrb.AddForce (turFor * recoil, ForceMode.VelocityChange);
+			hostrb.AddForce (turFor * recoil, ForceMode.Impulse);
 			ROFcool = true;
 			yield return new WaitForSeconds (ROF);
 			magazine--;
@@ -115,7 +115,9 @@ namespace HosTur{
 		}
 		public void GetShortestRayDelay()
 		{
-			aimHit = GetShortestRayCastHit ().collider.gameObject;
+			RaycastHit shortHit = GetShortestRayCastHit ();
+			// When no ray hits anything at all, the gun aims at the player's target points.
+			aimHit = shortHit.collider != null ? shortHit.collider.gameObject : player;
 		}
 		/// <summary>
 		/// Rays go to children prio1 to prio8, and only PlayerTank hits count. The first shortest
