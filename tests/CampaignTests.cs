@@ -114,7 +114,7 @@ namespace Tests
             Assert.Equal(3, PlayerPrefs.GetInt("levelProgress"));
             Engine.Run(0.6f);
             Assert.True(tracker.victoryScreenImg.activeSelf);
-            Assert.True(tracker.victoryScreenFade.GetComponent<Image>().color.a > 0.2f);
+            Assert.True(tracker.victoryScreenFade.GetComponent<Image>().color.a > 0.75f);
             Assert.Equal(0f, Time.timeScale);
 
             tracker.buttonVictory();

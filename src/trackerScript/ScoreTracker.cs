@@ -79,11 +79,10 @@ namespace trackerScript
 
             allDone = allObjectivesComplete();
 
-            // This block runs every frame while both conditions hold, so the coroutine is started
-            // again each frame until timeScale reaches zero.
-            if (allDone && playerHere)
+            // victoryPres lets this block run once, so a single fade runs and then freezes time.
+            if (allDone && playerHere && victoryPres)
             {
-
+                victoryPres = false;
                 StartCoroutine(victoryFade(0.8f, 0.5f));
                 // Progress only moves forward: replaying an earlier level never lowers
                 // levelProgress.
