@@ -63,10 +63,10 @@ namespace HosCom {
                 //run the targeting code, but ONLY if the turret hp is above 0
 
             
-                if (caseMate)
+                if (caseMate && detState == 0)
                 {
-                    // A casemate only aims within maxTrav degrees of the hull heading; beyond that
-                    // it falls back to straight ahead.
+                    // A spotting casemate only aims within maxTrav degrees of the hull heading;
+                    // beyond that it falls back to straight ahead. Unspotted, it returns like a turret.
                     if (Quaternion.Angle(turAimQuat, baseRotation) <= maxTrav)
                     {
                         targetRotation = turAimQuat;

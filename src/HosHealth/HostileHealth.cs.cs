@@ -92,13 +92,11 @@ namespace HosHealth {
             hostile.AddRelativeTorque(transform.forward * -500, ForceMode.Impulse);
             hostile.AddRelativeTorque(transform.up * -500, ForceMode.Impulse);
             Instantiate(scorch, transform.position, scorchUp); //scorch effect, plays once
-            Instantiate(explo, transform.position, Quaternion.identity); //explosion effect, plays once
+            GameObject exploObj = Instantiate(explo, transform.position, Quaternion.identity); //explosion effect, plays once
             GameObject burnObj = Instantiate(cookPart, transform.position, fireUp); //this is the effect that remains constant
                                                                                     //set parent object to hostile Object
             burnObj.transform.parent = gameObject.transform;
-            // This scales the explosion prefab asset, not the spawned copy, so it only affects
-            // explosions created after this one.
-            explo.transform.localScale = new Vector3(4, 4, 4); //make explosion noticeably bigger
+            exploObj.transform.localScale = new Vector3(4, 4, 4); //make explosion noticeably bigger
 
             yield return new WaitForSeconds(2);
 

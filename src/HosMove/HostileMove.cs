@@ -43,9 +43,8 @@ namespace HosMove{
 		}
 
 		/// <summary>
-		/// While HP is at or below zero, all wheel torques are cleared every frame. The script then
-		/// switches itself off after 3 seconds, which also stops FixedUpdate from applying torque
-		/// again.
+		/// While HP is at or below zero, all wheel torques are cleared every frame and FixedUpdate
+		/// applies none. The script then switches itself off after 3 seconds.
 		/// </summary>
 		private void Update()
 		{
@@ -233,7 +232,7 @@ namespace HosMove{
 				}
 			}
 			//tank movement and turning
-			if (turnLeft) 
+			if (turnLeft && !ko) 
 			{
 				// The two halves get opposite torque so the hull pivots. With reverseActual 200
 				// and traverse 200, one side gets 0 and the other gets -400.
@@ -248,7 +247,7 @@ namespace HosMove{
 					wheelColliders [a].motorTorque = -trackTraverseSpeed - reverseActual;
 				}
 			}
-			if (turnRight) 
+			if (turnRight && !ko) 
 			{
 				for (int a = 0; a < wheelColliders.Length / 2; a++) 
 				{
@@ -263,7 +262,7 @@ namespace HosMove{
 			}
 			// With no turn, the tank holds a 200 brake when not navigating and applies flat
 			// acceleration when it is.
-			if (!turnLeft && !turnRight) 
+			if (!turnLeft && !turnRight && !ko) 
 			{
 				if (!navParasite.driving) 
 				{
