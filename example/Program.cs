@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.CrossPlatformThrottleInput;
+using UnityStandardAssets.CrossPlatformInput;
 using CapArea;
 using director;
 using PlyrHealth;

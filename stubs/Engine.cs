@@ -38,7 +38,7 @@ namespace UnityEngine
             Time.timeScale = 1f;
             PlayerPrefs.DeleteAll();
             Input.touches = new Touch[0];
-            UnityStandardAssets.CrossPlatformThrottleInput.CrossPlatformInputManager.Clear();
+            UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.Clear();
             Screen.width = 1920;
             Screen.height = 1080;
             AudioListener.volume = 1f;

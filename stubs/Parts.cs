@@ -187,7 +187,7 @@ namespace TMPro
 /// A small replacement for Standard Assets' cross-platform input: named axes and buttons that the
 /// on-screen controls set.
 /// </summary>
-namespace UnityStandardAssets.CrossPlatformThrottleInput
+namespace UnityStandardAssets.CrossPlatformInput
 {
     using System.Collections.Generic;
 

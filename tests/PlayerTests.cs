@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityStandardAssets.CrossPlatformThrottleInput;
+using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 using Example;
 using GameOver;
@@ -232,7 +232,7 @@ namespace Tests
         [Fact]
         public void P7_ThrottleSliderMapsToMinusOneToOne()
         {
-            var throttle = Add<UnityStandardAssets.CrossPlatformThrottleInput.InputAxisScrollbar>(Obj("Throttle"), t => t.axis = "Vertical");
+            var throttle = Add<InputAxisScrollbar>(Obj("Throttle"), t => t.axis = "Vertical");
             throttle.HandleInput(0.75f);
             Assert.Equal(0.5f, CrossPlatformInputManager.GetAxis("Vertical"));
             throttle.HandleInput(0f);

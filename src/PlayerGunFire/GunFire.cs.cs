@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace PlayerGunFire {
 
-    using UnityStandardAssets.CrossPlatformThrottleInput;
+    using UnityStandardAssets.CrossPlatformInput;
 
     /// <summary>
     /// Fires the main gun, tracks magazine and reload timing, and drives the reload bar and

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace UnityStandardAssets.CrossPlatformThrottleInput
+namespace UnityStandardAssets.CrossPlatformInput
 {
     public class InputAxisScrollbar : MonoBehaviour
     {
