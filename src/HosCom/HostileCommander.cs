@@ -118,7 +118,6 @@ namespace HosCom {
                 }
 
                 //emit sound if in transit (regardless of whether it's actually aiming)
-                Vector3 eval = targetRotation.eulerAngles;
                 // Traverse sound stays on while the turret is 10 degrees or more from its target
                 // heading.
                 if (Quaternion.Angle(targetRotation, Quaternion.LookRotation(transform.forward, Vector3.up)) >= 10)

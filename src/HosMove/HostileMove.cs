@@ -329,8 +329,7 @@ namespace HosMove{
 			float x = destination.x + Random.Range (-5, 5);
 			float y = destination.y;
 			float z = destination.z + Random.Range (-5, 5);
-			Vector3 randomDest = new Vector3 (x, y, z);
-			destination = randomDest;
+			destination = new Vector3 (x, y, z);
 			rb.GetComponent<navmeshParasite> ().navTarget = destination;
 			yield return new WaitForSeconds (1.0f);
 			idle = false;

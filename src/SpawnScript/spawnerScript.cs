@@ -241,8 +241,7 @@ namespace SpawnScript
             float x = destination.x + Random.Range(-5, 5);
             float y = destination.y;
             float z = destination.z + Random.Range(-5, 5);
-            Vector3 randomDest = new Vector3(x, y, z);
-            destination = randomDest;
+            destination = new Vector3(x, y, z);
             hostile.GetComponent<navmeshParasite>().navTarget = destination;
             // Adds the prefab's spawnWeight, not 1, so heavier tanks use up more of the wave's
             // list positions.
