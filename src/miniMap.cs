@@ -42,7 +42,7 @@ public class miniMap : MonoBehaviour
 		float planePosX = playerTank.transform.position.x;
 		float tankRotInt = playerTank.transform.rotation.y;
 		float turrRotInt = playerTurret.transform.rotation.y;
-		Vector3 mapPos = new Vector3(0f, 0f, 0f);
+		Vector3 mapPos = Vector3.zero;
 		// World Z maps to map X and world X to negative map Y at 2.25 units per metre, e.g. world
 		// (x 4, z 10) gives map (22.5, -9).
 		mapPos.x = (planePosZ * 2.25f);
@@ -80,7 +80,7 @@ public class miniMap : MonoBehaviour
 			if (tracker.Objective[i] == null) continue;
 			objPosZ[i] = tracker.Objective[i].transform.position.z;
 			objPosX[i] = tracker.Objective[i].transform.position.x;
-			objMapPos[i] = new Vector3(0f, 0f, 0f);
+			objMapPos[i] = Vector3.zero;
 			objMapPos[i].x = (objPosZ[i] * 2.25f);
 			objMapPos[i].y = (-objPosX[i] * 2.25f);
 			objMapPos[i].z = 0f;

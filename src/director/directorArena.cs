@@ -105,7 +105,7 @@ namespace director {
             int[] readArray = new int[3];
             totalHoldings = 0;
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < readArray.Length; i++)
             {
 
                 if (objective[i].GetComponent<CapArea.capArea>().ownership == false)

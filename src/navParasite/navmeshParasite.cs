@@ -39,7 +39,7 @@ namespace navParasite
 			GetComponent<NavMeshAgent>().nextPosition = transform.position;
 			
 			// A zero target is treated as unset and replaced by the current position.
-			if (navTarget == new Vector3 (0,0,0))
+			if (navTarget == Vector3.zero)
 			{
 				navTarget = transform.position;
 			}
