@@ -101,8 +101,8 @@ namespace HosCom {
                     {
                         if (detectHit.collider.tag == "PlayerTank")
                         {
-                            // A new coroutine starts every frame the player is seen, so playerSpot
-                            // stays set until spotTime after the last one started.
+                            // Started only while not spotted, so a spot lasts spotTime from the
+                            // first sighting and the ray is then checked again.
                             StartCoroutine(spotted());
                         }
                     }
