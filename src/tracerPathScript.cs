@@ -16,13 +16,13 @@ public class tracerPathScript : MonoBehaviour
     void Start()
     {
         startPos = transform.position;
-        RaycastHit sphereHit;
-        Ray sphereRay = new Ray(transform.position, transform.forward);
+        RaycastHit tracerHit;
+        Ray tracerRay = new Ray(transform.position, transform.forward);
         // If nothing on tracerMask is hit, endPos stays at the origin and the tracer flies toward
         // world zero.
-        if(Physics.Raycast (sphereRay, out sphereHit, Mathf.Infinity, tracerMask))
+        if(Physics.Raycast (tracerRay, out tracerHit, Mathf.Infinity, tracerMask))
         {
-            endPos = sphereHit.point;
+            endPos = tracerHit.point;
         }
     }
 
@@ -30,11 +30,11 @@ public class tracerPathScript : MonoBehaviour
     {
         // Travel time in seconds at 200 units per second. Example: a 100-unit path takes 0.5 s, so
         // step grows by deltaTime/0.5 each frame.
-        float distanceBetween = Vector3.Distance(startPos, endPos) / 200; //The distance between the two points
+        float travelTime = Vector3.Distance(startPos, endPos) / 200;
        
         // A zero-length path gives a zero divisor, so step becomes infinite and the tracer is
         // removed on the first frame.
-        step += Time.deltaTime / distanceBetween; //Increments the amount it moves
+        step += Time.deltaTime / travelTime; //Increments the amount it moves
         
         transform.position = Vector3.Lerp(startPos, endPos, step);  //Slowly moves from one point to the other
         if (step > 1)   //Once it moves fully to the end point, destroy the tracer

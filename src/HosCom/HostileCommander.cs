@@ -156,23 +156,23 @@ namespace HosCom {
             //this script cast shots to all 8 sides
             //gets distance from each ray cast
 
-            Vector3 hit1 = (playerTank.transform.Find("prio1").position - cupola.transform.position).normalized;
-            Vector3 hit2 = (playerTank.transform.Find("prio2").position - cupola.transform.position).normalized;
-            Vector3 hit3 = (playerTank.transform.Find("prio3").position - cupola.transform.position).normalized;
-            Vector3 hit4 = (playerTank.transform.Find("prio4").position - cupola.transform.position).normalized;
-            Vector3 hit5 = (playerTank.transform.Find("prio5").position - cupola.transform.position).normalized;
-            Vector3 hit6 = (playerTank.transform.Find("prio6").position - cupola.transform.position).normalized;
-            Vector3 hit7 = (playerTank.transform.Find("prio7").position - cupola.transform.position).normalized;
-            Vector3 hit8 = (playerTank.transform.Find("prio8").position - cupola.transform.position).normalized;
+            Vector3 dir1 = (playerTank.transform.Find("prio1").position - cupola.transform.position).normalized;
+            Vector3 dir2 = (playerTank.transform.Find("prio2").position - cupola.transform.position).normalized;
+            Vector3 dir3 = (playerTank.transform.Find("prio3").position - cupola.transform.position).normalized;
+            Vector3 dir4 = (playerTank.transform.Find("prio4").position - cupola.transform.position).normalized;
+            Vector3 dir5 = (playerTank.transform.Find("prio5").position - cupola.transform.position).normalized;
+            Vector3 dir6 = (playerTank.transform.Find("prio6").position - cupola.transform.position).normalized;
+            Vector3 dir7 = (playerTank.transform.Find("prio7").position - cupola.transform.position).normalized;
+            Vector3 dir8 = (playerTank.transform.Find("prio8").position - cupola.transform.position).normalized;
 
-            Ray ray1 = new Ray(startPos, hit1);
-            Ray ray2 = new Ray(startPos, hit2);
-            Ray ray3 = new Ray(startPos, hit3);
-            Ray ray4 = new Ray(startPos, hit4);
-            Ray ray5 = new Ray(startPos, hit5);
-            Ray ray6 = new Ray(startPos, hit6);
-            Ray ray7 = new Ray(startPos, hit7);
-            Ray ray8 = new Ray(startPos, hit8);
+            Ray ray1 = new Ray(startPos, dir1);
+            Ray ray2 = new Ray(startPos, dir2);
+            Ray ray3 = new Ray(startPos, dir3);
+            Ray ray4 = new Ray(startPos, dir4);
+            Ray ray5 = new Ray(startPos, dir5);
+            Ray ray6 = new Ray(startPos, dir6);
+            Ray ray7 = new Ray(startPos, dir7);
+            Ray ray8 = new Ray(startPos, dir8);
 
             RaycastHit[] hits = new RaycastHit[8]; //array of 8 hits
             float[] distanceFloat = new float[8]; //array of 8 distances

@@ -102,10 +102,10 @@ namespace HosMove{
 			emis.type = ParticleSystemEmissionType.Time;
 			emis.rate = rateFactor;
 			// This reaches 1 at 3 units/s. For example, 1.5 units/s gives 0.5.
-			float controlReversal = Mathf.Clamp (rb.velocity.magnitude / 3f, 0.0f, 1.0f);
+			float speedFactor = Mathf.Clamp (rb.velocity.magnitude / 3f, 0.0f, 1.0f);
 			// At rest while driving this is 1.3, and when parked it is 0.3 (grey 0.7, alpha 0.36).
 			// At 3 units/s or more it drops by a full 1.
-			float smokeFactor = drivingFactor*drivingFactor + 0.3f - controlReversal;
+			float smokeFactor = drivingFactor*drivingFactor + 0.3f - speedFactor;
 			exhaust.startSpeed = 1f + drivingFactor*drivingFactor*5f;
 			exhaust.startSize = 0.5f + drivingFactor*drivingFactor/2f;
 			exhaust.startColor = new Color (1f - smokeFactor, 1f - smokeFactor, 1f - smokeFactor, 0.3f + smokeFactor / 5f);
@@ -118,8 +118,8 @@ namespace HosMove{
 				// Pitch is 1 + smokeFactor/10, kept between 1 and 2.
 				engineRev.pitch = 1f + smokeFactor/10f;
 				engineRev.pitch = Mathf.Clamp (engineRev.pitch, 1f, 2f);
-				engineIdle.volume = 0.5f + controlReversal * (0.5f + Mathf.Sqrt (drivingFactor * drivingFactor) / 2f);
-				gravel.volume = controlReversal / 6f;
+				engineIdle.volume = 0.5f + speedFactor * (0.5f + Mathf.Sqrt (drivingFactor * drivingFactor) / 2f);
+				gravel.volume = speedFactor / 6f;
 				float turGoal = 0f;
 				float turPitch = 0.95f;
 				if (hostileCommander.traverseAudio) 

@@ -64,10 +64,10 @@ namespace HosTur{
 			Vector3 shootingDir = tankDir * randomNoise;
 			Quaternion shellLookRot = Quaternion.LookRotation (shootingDir, Vector3.up);
 			Vector3 playerDirection = (player.transform.position - transform.position).normalized;
-			float playerDistAngle = Vector3.Distance (player.transform.position, transform.position);
+			float playerDist = Vector3.Distance (player.transform.position, transform.position);
 			// The noisy direction must be within 50 degrees of the player, and the player must be
 			// in range.
-			if (Vector3.Angle(shootingDir,playerDirection) < 50f && playerDistAngle < maxGunRange) 
+			if (Vector3.Angle(shootingDir,playerDirection) < 50f && playerDist < maxGunRange) 
 			{
 				Vector3 gunDir = (transform.position - aimHit.transform.position).normalized;
 				RaycastHit doubleCheck;
@@ -79,7 +79,7 @@ namespace HosTur{
 				gun.transform.localRotation = gunAim;
 				// Fires only when not cooling down or reloading, with the gun within 25 degrees of
 				// the aim point.
-				if (!reloading && !ROFcool && Vector3.Angle (transform.forward, gunDir) < 25 && playerDistAngle < maxGunRange) 
+				if (!reloading && !ROFcool && Vector3.Angle (transform.forward, gunDir) < 25 && playerDist < maxGunRange) 
 				{	//nested ifs for shooting code: if (safety raycast hits)
 					// The first thing hit along the gun line within 100 units on safetyMask must
 					// be tagged PlayerTank.
@@ -125,23 +125,23 @@ namespace HosTur{
 		/// </summary>
 		public RaycastHit GetShortestRayCastHit()
 		{	//8 raycasts from gun mount, 1 for each target point on PlayerTank, return whichever shortest if it hits something
-			Vector3 tuPitch = transform.position;
-			Vector3 tuOrigin1 = (player.transform.Find ("prio1").position - transform.position).normalized;
-			Vector3 tuOrigin2 = (player.transform.Find ("prio2").position - transform.position).normalized;
-			Vector3 tuOrigin3 = (player.transform.Find ("prio3").position - transform.position).normalized;
-			Vector3 tuOrigin4 = (player.transform.Find ("prio4").position - transform.position).normalized;
-			Vector3 tuOrigin5 = (player.transform.Find ("prio5").position - transform.position).normalized;
-			Vector3 tuOrigin6 = (player.transform.Find ("prio6").position - transform.position).normalized;
-			Vector3 tuOrigin7 = (player.transform.Find ("prio7").position - transform.position).normalized;
-			Vector3 tuOrigin8 = (player.transform.Find ("prio8").position - transform.position).normalized;
-			Ray detRay1 = new Ray (tuPitch, tuOrigin1);
-			Ray detRay2 = new Ray (tuPitch, tuOrigin2);
-			Ray detRay3 = new Ray (tuPitch, tuOrigin3);
-			Ray detRay4 = new Ray (tuPitch, tuOrigin4);
-			Ray detRay5 = new Ray (tuPitch, tuOrigin5);
-			Ray detRay6 = new Ray (tuPitch, tuOrigin6);
-			Ray detRay7 = new Ray (tuPitch, tuOrigin7);
-			Ray detRay8 = new Ray (tuPitch, tuOrigin8);
+			Vector3 tuOrigin = transform.position;
+			Vector3 tuDir1 = (player.transform.Find ("prio1").position - transform.position).normalized;
+			Vector3 tuDir2 = (player.transform.Find ("prio2").position - transform.position).normalized;
+			Vector3 tuDir3 = (player.transform.Find ("prio3").position - transform.position).normalized;
+			Vector3 tuDir4 = (player.transform.Find ("prio4").position - transform.position).normalized;
+			Vector3 tuDir5 = (player.transform.Find ("prio5").position - transform.position).normalized;
+			Vector3 tuDir6 = (player.transform.Find ("prio6").position - transform.position).normalized;
+			Vector3 tuDir7 = (player.transform.Find ("prio7").position - transform.position).normalized;
+			Vector3 tuDir8 = (player.transform.Find ("prio8").position - transform.position).normalized;
+			Ray detRay1 = new Ray (tuOrigin, tuDir1);
+			Ray detRay2 = new Ray (tuOrigin, tuDir2);
+			Ray detRay3 = new Ray (tuOrigin, tuDir3);
+			Ray detRay4 = new Ray (tuOrigin, tuDir4);
+			Ray detRay5 = new Ray (tuOrigin, tuDir5);
+			Ray detRay6 = new Ray (tuOrigin, tuDir6);
+			Ray detRay7 = new Ray (tuOrigin, tuDir7);
+			Ray detRay8 = new Ray (tuOrigin, tuDir8);
 			RaycastHit[] hitArray = new RaycastHit[8];
 			float[] distArray = new float[8];
 			for (int a = 0; a < distArray.Length; a++) 
@@ -152,7 +152,7 @@ namespace HosTur{
 			{
 				if (hitArray [0].collider.tag == "PlayerTank") 
 				{
-					distArray [0] = Vector3.Distance (tuPitch, hitArray [0].point);
+					distArray [0] = Vector3.Distance (tuOrigin, hitArray [0].point);
 				} else 
 				{
 					distArray [0] = Mathf.Infinity;
@@ -162,7 +162,7 @@ namespace HosTur{
 			{
 				if (hitArray [1].collider.tag == "PlayerTank") 
 				{
-					distArray [1] = Vector3.Distance (tuPitch, hitArray [1].point);
+					distArray [1] = Vector3.Distance (tuOrigin, hitArray [1].point);
 				} else 
 				{
 					distArray [1] = Mathf.Infinity;
@@ -172,7 +172,7 @@ namespace HosTur{
 			{
 				if (hitArray [2].collider.tag == "PlayerTank") 
 				{
-					distArray [2] = Vector3.Distance (tuPitch, hitArray [2].point);
+					distArray [2] = Vector3.Distance (tuOrigin, hitArray [2].point);
 				} else 
 				{
 					distArray [2] = Mathf.Infinity;
@@ -182,7 +182,7 @@ namespace HosTur{
 			{
 				if (hitArray [3].collider.tag == "PlayerTank") 
 				{
-					distArray [3] = Vector3.Distance (tuPitch, hitArray [3].point);
+					distArray [3] = Vector3.Distance (tuOrigin, hitArray [3].point);
 				} else 
 				{
 					distArray [3] = Mathf.Infinity;
@@ -192,7 +192,7 @@ namespace HosTur{
 			{
 				if (hitArray [4].collider.tag == "PlayerTank") 
 				{
-					distArray [4] = Vector3.Distance (tuPitch, hitArray [4].point);
+					distArray [4] = Vector3.Distance (tuOrigin, hitArray [4].point);
 				} else 
 				{
 					distArray [4] = Mathf.Infinity;
@@ -202,7 +202,7 @@ namespace HosTur{
 			{
 				if (hitArray [5].collider.tag == "PlayerTank") 
 				{
-					distArray [5] = Vector3.Distance (tuPitch, hitArray [5].point);
+					distArray [5] = Vector3.Distance (tuOrigin, hitArray [5].point);
 				} else 
 				{
 					distArray [5] = Mathf.Infinity;
@@ -212,7 +212,7 @@ namespace HosTur{
 			{
 				if (hitArray [6].collider.tag == "PlayerTank") 
 				{
-					distArray [6] = Vector3.Distance (tuPitch, hitArray [6].point);
+					distArray [6] = Vector3.Distance (tuOrigin, hitArray [6].point);
 				} else 
 				{
 					distArray [6] = Mathf.Infinity;
@@ -222,7 +222,7 @@ namespace HosTur{
 			{
 				if (hitArray [7].collider.tag == "PlayerTank") 
 				{
-					distArray [7] = Vector3.Distance (tuPitch, hitArray [7].point);
+					distArray [7] = Vector3.Distance (tuOrigin, hitArray [7].point);
 				} else 
 				{
 					distArray [7] = Mathf.Infinity;
