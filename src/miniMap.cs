@@ -38,26 +38,26 @@ public class miniMap : MonoBehaviour
 		
 	void Update ()
 	{
-		float planePosZ = playerTank.transform.position.z;
-		float planePosX = playerTank.transform.position.x;
-		float tankRotInt = playerTank.transform.rotation.y;
-		float turrRotInt = playerTurret.transform.rotation.y;
+		float tankPosZ = playerTank.transform.position.z;
+		float tankPosX = playerTank.transform.position.x;
+		float tankRotY = playerTank.transform.rotation.y;
+		float turrRotY = playerTurret.transform.rotation.y;
 		Vector3 mapPos = Vector3.zero;
 		// World Z maps to map X and world X to negative map Y at 2.25 units per metre, e.g. world
 		// (x 4, z 10) gives map (22.5, -9).
-		mapPos.x = (planePosZ * 2.25f);
-		mapPos.y = (-planePosX * 2.25f);
+		mapPos.x = (tankPosZ * 2.25f);
+		mapPos.y = (-tankPosX * 2.25f);
 		mapPos.z = 0f;
 		 
 		Quaternion tankQuat = playerTank.transform.rotation;
 		// Keeps only the quaternion's y component, moved onto z, so the marker turns in the map
 		// plane.
-		tankQuat.z = -tankRotInt;
+		tankQuat.z = -tankRotY;
 		tankQuat.x = 0f;
 		tankQuat.y = 0f;
 		
 		Quaternion turrQuat = playerTurret.transform.rotation;
-		turrQuat.z = -turrRotInt;
+		turrQuat.z = -turrRotY;
 		turrQuat.x = 0f;
 		turrQuat.y = 0f;
 		
